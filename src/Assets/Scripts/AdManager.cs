@@ -1,0 +1,137 @@
+using UnityEngine;
+using Heyzap;
+
+public class AdManager : MonoBehaviour
+{
+    public static AdManager instance;
+    int startGameDelayTime = 45;
+    int ad2adDelayTime = 45;
+    bool timeCheck = false;
+
+    System.Action adSuccess;
+
+    int HAS_ACCEPTED_GDPR
+    {
+        get { return PlayerPrefs.GetInt("HAS_ACCEPTED_GDPR", 0); }
+        set { PlayerPrefs.SetInt("HAS_ACCEPTED_GDPR", value); }
+    }
+
+    void Awake()
+    {
+        instance = this;
+    }
+
+    void Start()
+    {
+        HeyzapAds.Start("YOUR_HEYZAP_PUBLISHER_ID", 0);
+
+        HZIncentivizedAd.AdDisplayListener listener2 = delegate (string adState, string adTag)
+        {
+            if (adState.Equals("incentivized_result_complete"))
+            {
+                onIncentivizedAdSuccess();
+            }
+        };
+
+        HZInterstitialAd.AdDisplayListener listener3 = (adState, adTag) =>
+        {
+        };
+
+        HZInterstitialAd.SetDisplayListener(listener3);
+        HZIncentivizedAd.SetDisplayListener(listener2);
+
+        fetchIncentivizedAd();
+        HZBannerAd.ShowWithOptions(new HZBannerShowOptions { Position = HZBannerShowOptions.POSITION_BOTTOM });
+
+        reklamAralariAyarlamasi(startGameDelayTime);
+
+        if (HAS_ACCEPTED_GDPR == 0)
+        {
+            HAS_ACCEPTED_GDPR = 1;
+            HeyzapAds.SetGdprConsent(true);
+        }
+    }
+
+    public void reklamAralariAyarlamasi(int delayTime)
+    {
+        timeCheck = false;
+        CancelInvoke("timeCheckActivate");
+        Invoke("timeCheckActivate", delayTime);
+    }
+
+    void timeCheckActivate()
+    {
+        timeCheck = true;
+    }
+
+    public void showAd()
+    {
+        if (timeCheck)
+            if (isInterstitialAdAvailable())
+            {
+                HZInterstitialAd.Show();
+                reklamAralariAyarlamasi(ad2adDelayTime);
+            }
+    }
+
+    public void showAdForSure()
+    {
+        if (isInterstitialAdAvailable())
+        {
+            HZInterstitialAd.Show();
+            reklamAralariAyarlamasi(ad2adDelayTime);
+        }
+    }
+
+    public bool canShowAd()
+    {
+        return timeCheck && isInterstitialAdAvailable();
+    }
+
+    public void showIncentivizedAd()
+    {
+        if (HZIncentivizedAd.IsAvailable())
+        {
+            HZIncentivizedAd.Show();
+        }
+    }
+
+    public void fetchIncentivizedAd()
+    {
+        if (!HZIncentivizedAd.IsAvailable())
+        {
+            HZIncentivizedAd.Fetch();
+        }
+    }
+
+    public bool isIncentivizedAvailable()
+    {
+        return HZIncentivizedAd.IsAvailable();
+    }
+
+    public bool isInterstitialAdAvailable()
+    {
+        return HZInterstitialAd.IsAvailable();
+    }
+
+    public void onIncentivizedAdSuccess()
+    {
+        reklamAralariAyarlamasi(ad2adDelayTime);
+
+        if (adSuccess != null)
+        {
+            adSuccess();
+            adSuccess = null;
+        }
+        HZIncentivizedAd.Fetch();
+    }
+
+    public void ShowIncentivizedAdForDoublePrize()
+    {
+        adSuccess = delegate
+        {
+        };
+
+        showIncentivizedAd();
+    }
+}
