@@ -83,7 +83,7 @@ public static class Program
         }
         foreach (PlayerController p in GameController.instance.aiPlayerList.Prepend(GameController.instance.myPlayerController).Where(p => p.gameObject.activeSelf))
         {
-            Console.WriteLine("player " + p.playerName + " " + colourName(p.playerColor) + " at " + p.transform.position);
+            Console.WriteLine("player " + p.playerName + " " + colourName(p.playerColor) + " at " + p.transform.position + " facing " + (p.transform.eulerAngles.y % 360).ToString("0"));
         }
         var painted = GameController.instance.inkCanvas.cells.Cast<Color>().Where(c => c != default(Color)).GroupBy(c => c);
         Console.WriteLine("canvas cells: " + string.Join(", ", painted.Select(g => colourName(g.Key) + " " + g.Count())));
@@ -101,7 +101,11 @@ public static class Program
                     Console.WriteLine("no such button: " + words[1] + " " + words[2]);
                     return;
                 }
-                method.Invoke(target, null);
+                object result = method.Invoke(target, null);
+                if (result != null)
+                {
+                    Console.WriteLine(result);
+                }
                 break;
             case "press":
             case "drag":

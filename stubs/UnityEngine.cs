@@ -167,7 +167,8 @@ namespace UnityEngine
     }
 
     // Not Unity's: what the host plays. Each frame: Awake for new behaviours, Start for new active ones,
-    // Update for active ones, then the invokes and coroutines that are due; a WaitForEndOfFrame resumes next frame.
+    // Update for active ones, then the invokes and coroutines that are due (within a millisecond, for the float sum of frame times);
+    // a WaitForEndOfFrame resumes next frame.
     public static class Engine
     {
         public static List<GameObject> objects = new List<GameObject>();
@@ -213,7 +214,7 @@ namespace UnityEngine
             {
                 b.call("Update");
             }
-            foreach (Timer t in timers.Where(t => t.due <= time).OrderBy(t => t.due).ToList())
+            foreach (Timer t in timers.Where(t => t.due <= time + 0.001f).OrderBy(t => t.due).ToList())
             {
                 if (!timers.Remove(t))
                 {
