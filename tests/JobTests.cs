@@ -102,17 +102,15 @@ public class JobTests
     public void skinChoiceStepsThroughTheListAndWrapsAtBothEnds()
     {
         int start = System.Array.IndexOf(Program.skins, player.playerColor);
-        for (int i = 1; i <= 16; i++)
+        for (int i = 1; i <= 8; i++)
         {
-            if (i <= 8)
-            {
-                SkinManager.instance.getRightSkin();
-            }
-            else
-            {
-                SkinManager.instance.getLeftSkin();
-            }
-            Assert.Equal(Program.skins[(start + 8 - System.Math.Abs(8 - i)) % 8], player.GetComponent<Renderer>().material.color);
+            SkinManager.instance.getRightSkin();
+            Assert.Equal(Program.skins[(start + i) % 8], player.GetComponent<Renderer>().material.color);
+        }
+        for (int i = 7; i >= 0; i--)
+        {
+            SkinManager.instance.getLeftSkin();
+            Assert.Equal(Program.skins[(start + i) % 8], player.GetComponent<Renderer>().material.color);
         }
         SkinManager.instance.getLeftSkin();
         Assert.Equal(Program.skins.Where(c => c != player.playerColor), SkinManager.instance.getAIColorList());
