@@ -28,7 +28,10 @@ public static class Program
         gameController.inkCanvas = floor.AddComponent<InkCanvas>();
         new GameObject("SkinManager").AddComponent<SkinManager>().colorList.AddRange(skins);
         new GameObject("NameManager").AddComponent<NameManager>();
-        new GameObject("AdManager").AddComponent<AdManager>();
+        AdManager ads = new GameObject("AdManager").AddComponent<AdManager>();
+        ads.gdprPanel = new GameObject("GDPR panel");
+        ads.gdprPanel.AddComponent<Text>().text = "may ads be personalised? (click AdManager gdprAcceptClicked or gdprDeclineClicked)";
+        ads.gdprPanel.SetActive(false);
         new GameObject("NotificationManager").AddComponent<NotificationManager>();
         LeaderBoardManager leaderBoard = new GameObject("LeaderBoard").AddComponent<LeaderBoardManager>();
         for (int i = 1; i <= 8; i++)
@@ -70,7 +73,7 @@ public static class Program
     {
         Console.WriteLine("state: " + GameController.instance.gameState);
         UIController ui = UIController.instance;
-        foreach (GameObject panel in new[] { ui.mainMenuPanel, ui.beforeStartPanel, ui.inGamePanel }.Where(p => p.activeSelf))
+        foreach (GameObject panel in new[] { ui.mainMenuPanel, ui.beforeStartPanel, ui.inGamePanel, AdManager.instance.gdprPanel }.Where(p => p.activeSelf))
         {
             Console.WriteLine(panel.name + ": " + (panel.GetComponent<Text>()?.text ?? "shown"));
         }

@@ -231,11 +231,17 @@ public class JobTests
     }
 
     [Fact]
-    public void adsArePacedAndConsentIsGivenOnce()
+    public void adsArePacedAndConsentIsAskedOnce()
     {
+        PlayerPrefs.SetInt("HAS_ACCEPTED_GDPR", 0);
+        boot();
         AdManager ads = AdManager.instance;
         Assert.Contains("Banner ad shown at the bottom", log.ToString());
-        Assert.Equal(1, PlayerPrefs.GetInt("HAS_ACCEPTED_GDPR", 0));
+        Assert.True(ads.gdprPanel.activeSelf);
+        Assert.DoesNotContain("GDPR consent", log.ToString());
+        ads.gdprAcceptClicked();
+        Assert.Contains("GDPR consent: True", log.ToString());
+        Assert.False(ads.gdprPanel.activeSelf);
         ads.showAd();
         Assert.DoesNotContain("Interstitial ad shown", log.ToString());
         ads.showAdForSure();
@@ -255,6 +261,18 @@ public class JobTests
         log.GetStringBuilder().Clear();
         boot();
         Assert.DoesNotContain("GDPR", log.ToString());
+        Assert.False(AdManager.instance.gdprPanel.activeSelf);
+    }
+
+    [Fact]
+    public void declinedConsentIsReportedAndRemembered()
+    {
+        PlayerPrefs.SetInt("HAS_ACCEPTED_GDPR", 0);
+        boot();
+        AdManager.instance.gdprDeclineClicked();
+        Assert.Contains("GDPR consent: False", log.ToString());
+        boot();
+        Assert.False(AdManager.instance.gdprPanel.activeSelf);
     }
 
     [Fact]

@@ -9,7 +9,9 @@ public class AdManager : MonoBehaviour
     bool timeCheck = false;
 
     System.Action adSuccess;
+    public GameObject gdprPanel;
 
+    // 0: not asked yet, 1: accepted, -1: declined
     int HAS_ACCEPTED_GDPR
     {
         get { return PlayerPrefs.GetInt("HAS_ACCEPTED_GDPR", 0); }
@@ -47,9 +49,22 @@ public class AdManager : MonoBehaviour
 
         if (HAS_ACCEPTED_GDPR == 0)
         {
-            HAS_ACCEPTED_GDPR = 1;
-            HeyzapAds.SetGdprConsent(true);
+            gdprPanel.SetActive(true);
         }
+    }
+
+    public void gdprAcceptClicked()
+    {
+        HAS_ACCEPTED_GDPR = 1;
+        HeyzapAds.SetGdprConsent(true);
+        gdprPanel.SetActive(false);
+    }
+
+    public void gdprDeclineClicked()
+    {
+        HAS_ACCEPTED_GDPR = -1;
+        HeyzapAds.SetGdprConsent(false);
+        gdprPanel.SetActive(false);
     }
 
     public void reklamAralariAyarlamasi(int delayTime)
