@@ -27,7 +27,7 @@ public class AdManager : MonoBehaviour
     {
         HeyzapAds.Start("YOUR_HEYZAP_PUBLISHER_ID", 0);
 
-        HZIncentivizedAd.AdDisplayListener listener2 = delegate (string adState, string adTag)
+        HZIncentivizedAd.AdDisplayListener incentivizedListener = delegate (string adState, string adTag)
         {
             if (adState.Equals("incentivized_result_complete"))
             {
@@ -35,12 +35,12 @@ public class AdManager : MonoBehaviour
             }
         };
 
-        HZInterstitialAd.AdDisplayListener listener3 = (adState, adTag) =>
+        HZInterstitialAd.AdDisplayListener interstitialListener = (adState, adTag) =>
         {
         };
 
-        HZInterstitialAd.SetDisplayListener(listener3);
-        HZIncentivizedAd.SetDisplayListener(listener2);
+        HZInterstitialAd.SetDisplayListener(interstitialListener);
+        HZIncentivizedAd.SetDisplayListener(incentivizedListener);
 
         fetchIncentivizedAd();
         HZBannerAd.ShowWithOptions(new HZBannerShowOptions { Position = HZBannerShowOptions.POSITION_BOTTOM });
