@@ -38,8 +38,8 @@ public class GameController : MonoBehaviour
 
         for (int i = 0; i < 7; i++)
         {
-            GameObject aiSoldierGO = Instantiate(myPlayerController.gameObject);
-            PlayerController p = aiSoldierGO.GetComponent<PlayerController>();
+            GameObject aiPlayerGO = Instantiate(myPlayerController.gameObject);
+            PlayerController p = aiPlayerGO.GetComponent<PlayerController>();
             p.transform.position = getRandomPositionForPlacement();
             p.initAIBeforeGame(colorList[i]);
             aiPlayerList.Add(p);
@@ -82,8 +82,7 @@ public class GameController : MonoBehaviour
         while (forceBreak > 0)
         {
             pos = new Vector3(Random.Range(minX, maxX), 0.5f, Random.Range(minZ, maxZ));
-            bool isOK = checkForAwayness(pos);
-            if (isOK)
+            if (checkForAwayness(pos))
             {
                 return pos;
             }
@@ -95,8 +94,7 @@ public class GameController : MonoBehaviour
 
     public Vector3 getRandomPositionOnMap()
     {
-        Vector3 pos = new Vector3(Random.Range(minX, maxX), 0.5f, Random.Range(minZ, maxZ));
-        return pos;
+        return new Vector3(Random.Range(minX, maxX), 0.5f, Random.Range(minZ, maxZ));
     }
 
     bool checkForAwayness(Vector3 pos)
@@ -183,7 +181,7 @@ public class GameController : MonoBehaviour
 
         List<Color> colorList = SkinManager.instance.getAIColorList();
 
-        for (int i = 0; i < 7; i++)
+        for (int i = 0; i < aiPlayerList.Count; i++)
         {
             PlayerController p = aiPlayerList[i];
             p.transform.position = getRandomPositionForPlacement();
