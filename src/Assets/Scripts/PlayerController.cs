@@ -163,14 +163,13 @@ public class PlayerController : MonoBehaviour, System.IComparable<PlayerControll
 
             Ray ray = new Ray(transform.position, Vector3.down);
 
-            bool isPainted = true;
             if (Physics.Raycast(ray, out RaycastHit hit))
             {
                 Es.InkPainter.InkCanvas canvas = hit.transform.GetComponent<Es.InkPainter.InkCanvas>();
 
                 if (canvas != null)
                 {
-                    isPainted = canvas.Paint(brush, hit);
+                    canvas.Paint(brush, hit);
                 }
             }
         }
