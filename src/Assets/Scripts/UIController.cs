@@ -29,10 +29,10 @@ public class UIController : MonoBehaviour
     }
     IEnumerator gameStartTimer(){
         float remainingTime = 3;
-        beforeStartRemainingTimeText.text = string.Empty + Mathf.CeilToInt(remainingTime);
+        beforeStartRemainingTimeText.text = Mathf.CeilToInt(remainingTime).ToString();
         while(true){
             remainingTime -= Time.deltaTime;
-            beforeStartRemainingTimeText.text = string.Empty + Mathf.CeilToInt(remainingTime);
+            beforeStartRemainingTimeText.text = Mathf.CeilToInt(remainingTime).ToString();
             if(remainingTime <= 0){
                 beforeStartRemainingTimeText.text = "0";
                 beforeStartPanel.SetActive(false);
